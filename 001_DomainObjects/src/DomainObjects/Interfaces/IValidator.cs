@@ -1,0 +1,7 @@
+namespace DomainObjects
+{
+    public interface IValidator
+    {
+        bool IsValid(object item);
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using DomainObjects;
+
+namespace WebDriver
+{
+    public partial class _Default : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+        }
+
+        protected void AddPerson_Click(object sender, EventArgs e)
+        {
+            Person aPerson = new Person { FirstName = txtFirstName.Text, LastName = txtLastName.Text, DOB = DateTime.Parse(txtDOB.Text) };
+            
+            aPerson.Save();
+
+            repErrors.DataSource = aPerson.BrokenRules;
+            repErrors.DataBind();
+        }
+
+    }
+}
