@@ -35,7 +35,7 @@ namespace DomainObjects
             set
             {
                 if (DateTime.Now.Subtract(value).Days / 365 < LEGAL_AGE) // age < 18 years
-                    throw new ArgumentException("Invalid Age!! Age must be >= 18");
+                    throw new InvalidAgeException("Invalid Age!! Age must be >= 18");
                 _dob = value;
             }
         }
