@@ -18,25 +18,7 @@ namespace DomainObjects
 
         public static bool IsValid<T>(T item)
         {
-
-            PropertyInfo[] properties = item.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public);
-            foreach (var property in properties)
-            {
-                object[] validationAttributes = property.GetCustomAttributes(typeof(ValidationAttribute), true);
-                foreach (var attr in validationAttributes)
-                {
-                    ValidationAttribute validationAttr = attr as ValidationAttribute;
-
-                    if (validationAttr != null)
-                    {
-                        if (!validationAttr.IsValid(property.GetValue(item, null)))
-                        {
-                        }
-                    }
-                }
-            }
-
-            return false;
+            return ExtensionMethods.IsValid(item as BusinessBase);
         }
 
         public List<ValidationExceptionDetail> BrokenRules { get { return _brokenRules; } set { _brokenRules = value; } }

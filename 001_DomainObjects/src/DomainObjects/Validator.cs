@@ -4,7 +4,7 @@ namespace DomainObjects
     {
         public bool IsValid(object item)
         {
-            return false;
+            return ExtensionMethods.IsValid(item as BusinessBase);
         }
 
         
