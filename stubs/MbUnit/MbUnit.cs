@@ -45,17 +45,10 @@ namespace MbUnit.Framework
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public class RowAttribute : Attribute
     {
-        private object[] _values;
         private Type _expectedException;
 
         public RowAttribute(params object[] values)
         {
-            _values = values;
-        }
-
-        public object[] Values
-        {
-            get { return _values; }
         }
 
         public Type ExpectedException
@@ -68,22 +61,7 @@ namespace MbUnit.Framework
     [AttributeUsage(AttributeTargets.Method)]
     public class ExpectedExceptionAttribute : Attribute
     {
-        private Type _exceptionType;
-
         public ExpectedExceptionAttribute(Type exceptionType)
-        {
-            _exceptionType = exceptionType;
-        }
-
-        public Type ExceptionType
-        {
-            get { return _exceptionType; }
-        }
-    }
-
-    public class AssertionException : Exception
-    {
-        public AssertionException(string message) : base(message)
         {
         }
     }
@@ -114,7 +92,7 @@ namespace MbUnit.Framework
         {
             if (!condition)
             {
-                throw new AssertionException(message);
+                throw new Exception(message);
             }
         }
 
