@@ -3,7 +3,7 @@
 # 127.0.0.1:8080 in front of it. Ctrl-C (or a TERM to this script) ends all three, by their pids.
 set -euo pipefail
 cd "$(dirname "$0")"
-dotnet build Solution.slnx > /dev/null
+dotnet build Solution.slnx -v q -nologo
 export NTLM_USER_FILE="$PWD/stubs/SqlServer/ntlm_user"
 run=$(mktemp -d)
 ln -s "$PWD/002_WebDriver/src/WebDriver" "$run/site"
