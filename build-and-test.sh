@@ -1,8 +1,7 @@
 #!/usr/bin/env bash
-# Builds every part, starts the site with the SQL Server stand-in (start-site.sh), runs the tests, then ends the site.
+# Builds every part and starts the site with the SQL Server stand-in (both by start-site.sh), runs the tests, then ends the site.
 set -euo pipefail
 cd "$(dirname "$0")"
-dotnet build Solution.slnx
 export NTLM_USER_FILE="$PWD/stubs/SqlServer/ntlm_user"
 ./start-site.sh & site=$!
 trap 'kill $site; wait $site' EXIT
