@@ -18,6 +18,13 @@ namespace Tests
             Assert.Equal(new[] { "FirstName First name cannot be null or empty", "LastName Last name cannot be null or empty" },
                 nameless.BrokenRules.Select(rule => rule.PropertyName + " " + rule.Message));
 
+            Assert.False(nameless.IsValid());
+            Assert.Equal(2, nameless.BrokenRules.Count);
+            nameless.FirstName = "John";
+            nameless.LastName = "Smith";
+            Assert.True(nameless.IsValid());
+            Assert.Empty(nameless.BrokenRules);
+
             Assert.True(new Person { FirstName = "John", LastName = "Smith" }.IsValid());
             Assert.False(BusinessBase.IsValid(new Person { FirstName = "John" }));
             Assert.True(BusinessBase.IsValid(new Person { FirstName = "John", LastName = "Smith" }));

@@ -8,6 +8,7 @@ namespace DomainObjects
     {
         public static bool IsValid(this BusinessBase item)
         {
+            item.BrokenRules.Clear();
             PropertyInfo[] properties = item.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public);
             foreach (var property in properties)
             {
