@@ -48,6 +48,7 @@ namespace Tests
             Person person = new Person { DOB = thirtyYearsAgo };
 
             Assert.Throws<InvalidAgeException>(() => person.DOB = DateTime.Today.AddYears(-17));
+            Assert.Throws<InvalidAgeException>(() => person.DOB = DateTime.Today.AddYears(-Person.LEGAL_AGE).AddDays(2));
             Assert.Equal(thirtyYearsAgo, person.DOB);
         }
 

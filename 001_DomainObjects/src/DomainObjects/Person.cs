@@ -34,7 +34,7 @@ namespace DomainObjects
             get { return _dob; }
             set
             {
-                if (DateTime.Now.Subtract(value).Days / 365 < LEGAL_AGE) // age < 18 years
+                if (value > DateTime.Today.AddYears(-LEGAL_AGE)) // age < 18 years
                     throw new InvalidAgeException("Invalid Age!! Age must be >= 18");
                 _dob = value;
             }
