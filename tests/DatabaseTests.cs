@@ -41,10 +41,27 @@ namespace Tests
             loaded.FirstName = "John1";
             loaded.LastName = "Smith1";
             loaded.DOB = new DateTime(1981, 10, 2);
+            loaded.AddAddress(new Address(loaded) { Street = "Kirby" });
             loaded.Save();
 
             Person updated = Person.GetById(person.Id);
             Assert.Equal("John1 Smith1 " + new DateTime(1981, 10, 2), updated.FirstName + " " + updated.LastName + " " + updated.DOB);
+            Assert.Equal(new[] { "Richmond", "Harvin", "Fondren", "Kirby" }, updated.Addresses.Select(address => address.Street));
+        }
+
+        [Fact]
+        public void person_loads_only_the_addresses_saved()
+        {
+            Person person = new Person { FirstName = "Jane", LastName = "Doe", DOB = new DateTime(1981, 2, 9) };
+            person.Save();
+
+            Assert.Empty(Person.GetById(person.Id).Addresses);
+
+            Person withoutStreet = new Person { FirstName = "Jane", LastName = "Doe", DOB = new DateTime(1981, 2, 9) };
+            withoutStreet.AddAddress(new Address(withoutStreet));
+            withoutStreet.Save();
+
+            Assert.Null(Person.GetById(withoutStreet.Id).Addresses.Single().Street);
         }
 
         [Fact]

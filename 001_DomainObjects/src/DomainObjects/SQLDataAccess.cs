@@ -1,6 +1,7 @@
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 
 namespace DomainObjects
 {
@@ -25,6 +26,7 @@ namespace DomainObjects
 
                 conn.Open();
                 cmd.ExecuteNonQuery();
+                SaveAddress(person.Addresses.Where(a => a.Id <= 0).ToList());
             }
         }
 
@@ -67,7 +69,7 @@ namespace DomainObjects
 
         public static Person GetPersonById(int id)
         {
-            string query = @"SELECT p.PersonID,p.FirstName,p.LastName,p.DOB,a.street FROM Persons p 
+            string query = @"SELECT p.PersonID,p.FirstName,p.LastName,p.DOB,a.AddressID,a.street FROM Persons p 
                             left outer join addresses a on a.personid = p.personid
                             WHERE p.PersonID = @PersonID";
 
@@ -87,7 +89,8 @@ namespace DomainObjects
                     p.LastName = reader["LastName"] as string;
                     p.DOB = Convert.ToDateTime(reader["DOB"]);
 
-                    p.AddAddress(new Address(p) { Street = reader["Street"] as string } );
+                    if (reader["AddressID"] != DBNull.Value)
+                        p.AddAddress(new Address(p) { Id = (int)reader["AddressID"], Street = reader["Street"] as string } );
                 }
             }
 
