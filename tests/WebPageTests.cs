@@ -36,6 +36,8 @@ namespace Tests
 
             Assert.Contains("FirstName First name cannot be null or empty", refused);
             Assert.Contains("LastName Last name cannot be null or empty", refused);
+            Assert.Contains("DOB Invalid Age!! Age must be", AddPerson("Ann", "Lee", DateTime.Today.AddYears(-10).ToString("MM/dd/yyyy")));
+            Assert.Contains("<div>DOB ", AddPerson("Ann", "Lee", "not a date"));
 
             string firstName = "Web" + Guid.NewGuid().ToString("N");
             string saved = AddPerson(firstName, "Smith", "02/09/1981");

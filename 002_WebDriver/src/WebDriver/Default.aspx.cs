@@ -6,6 +6,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using DomainObjects;
+using DomainObjects.CustomExceptions;
 
 namespace WebDriver
 {
@@ -18,11 +19,18 @@ namespace WebDriver
 
         protected void AddPerson_Click(object sender, EventArgs e)
         {
-            Person aPerson = new Person { FirstName = txtFirstName.Text, LastName = txtLastName.Text, DOB = DateTime.Parse(txtDOB.Text) };
-            
-            aPerson.Save();
+            try
+            {
+                Person aPerson = new Person { FirstName = txtFirstName.Text, LastName = txtLastName.Text, DOB = DateTime.Parse(txtDOB.Text) };
 
-            repErrors.DataSource = aPerson.BrokenRules;
+                aPerson.Save();
+
+                repErrors.DataSource = aPerson.BrokenRules;
+            }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidAgeException)
+            {
+                repErrors.DataSource = new[] { new ValidationExceptionDetail { PropertyName = "DOB", Message = ex.Message } };
+            }
             repErrors.DataBind();
         }
 
