@@ -14,7 +14,7 @@ namespace TestSuite
         [Test]
         public void should_throw_invalid_age_exception_if_age_is_invalid()
         {
-            Person person = new Person() { FirstName = "John", LastName = "Smith", DOB = DateTime.Parse("01/02/2000") };
+            Person person = new Person() { FirstName = "John", LastName = "Smith", DOB = DateTime.Today.AddYears(-17) };
         }
 
         [Test]
@@ -98,13 +98,13 @@ namespace TestSuite
         [Row("07/17/1982", 25)]
         public void can_get_the_correct_age(DateTime dob, int actualAge)
         {
-            int age = DateTime.Now.Subtract(dob).Days / 365;
+            int age = new DateTime(2008, 7, 1).Subtract(dob).Days / 365;
 
             Assert.AreEqual(actualAge, age);
         }
 
         [RowTest]
-        [Row("", "", "02/09/2000", ExpectedException = typeof(InvalidAgeException))]
+        [Row("", "", "02/09/2100", ExpectedException = typeof(InvalidAgeException))]
         public void should_not_set_person_properties_if_in_invalid_state(string firstname, string lastname, DateTime dob)
         {
             Person p = new Person() { FirstName = firstname, LastName = lastname, DOB = dob };
@@ -124,7 +124,7 @@ namespace TestSuite
             var p2 = Person.GetById(p.Id);
             Assert.AreEqual(p.FirstName, p2.FirstName);
             Assert.AreEqual(p.LastName, p2.LastName);
-            Assert.AreNotEqual(p.DOB, p2.DOB);
+            Assert.AreEqual(p.DOB, p2.DOB);
         }
     }
 }
