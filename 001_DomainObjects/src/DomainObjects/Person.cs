@@ -58,8 +58,7 @@ namespace DomainObjects
 
         public void Save()
         {
-            bool isValid = this.IsValid();
-            if (!isValid) return;            
+            if (!this.IsValid()) return;            
 
             if (Id <= 0)
             {

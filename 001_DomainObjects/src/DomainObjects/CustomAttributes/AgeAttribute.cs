@@ -20,7 +20,7 @@ namespace DomainObjects.CustomAttributes
 
         public override bool IsValid(object item)
         {
-            if (Convert.ToInt32(item) < 18) return false;
+            if (Convert.ToInt32(item) < Person.LEGAL_AGE) return false;
             else return true;
         }
     }

@@ -9,7 +9,7 @@ namespace ConsoleDriver
     {
         static void Main(string[] args)
         {
-            Person personObj = (Person)new Person { FirstName="",
+            Person personObj = new Person { FirstName="",
                                                   LastName="",
                                                   DOB= DateTime.Parse("02/09/1981")
             };
