@@ -71,17 +71,16 @@ namespace WpfMessageController
             TextBox scrambledTextControl;
             String normalText;
             String scrambledText;
-            MessageSecurity mess;
+            MessageSecurity messageSecurity;
  
             appWindow = (Window) sender;
             appWindow.Cursor = Cursors.Wait;
 
             normalTextControl = (TextBox)appWindow.FindName("txtNormalText");
             normalText = normalTextControl.Text;
-            scrambledText = "";
 
-            mess = new MessageSecurity();
-            scrambledText = mess.EncryptText(normalText);
+            messageSecurity = new MessageSecurity();
+            scrambledText = messageSecurity.EncryptText(normalText);
 
             scrambledTextControl = (TextBox)appWindow.FindName("txtScrambledText");
             scrambledTextControl.Text = scrambledText;
@@ -102,7 +101,7 @@ namespace WpfMessageController
             TextBox scrambledTextControl;
             String normalText;
             String scrambledText;
-            MessageSecurity mess;
+            MessageSecurity messageSecurity;
  
             appWindow = (Window) sender;
             appWindow.Cursor = Cursors.Wait;
@@ -111,10 +110,9 @@ namespace WpfMessageController
             scrambledTextControl = (TextBox)appWindow.FindName("txtScrambledText");
 
             scrambledText = scrambledTextControl.Text;
-            normalText = "";
 
-            mess = new MessageSecurity();
-            normalText = mess.DecryptText(scrambledText);
+            messageSecurity = new MessageSecurity();
+            normalText = messageSecurity.DecryptText(scrambledText);
 
             normalTextControl.Text = normalText;
  

@@ -58,9 +58,9 @@ namespace WpfMessageUnitTests
 
             //StackPanel test and button test:
             IAddChild theStackPanel;
-            TestMessageBox testMessFac = new TestMessageBox();
+            TestMessageBox testMessageBox = new TestMessageBox();
             
-            controller = new Controller(testMessFac);
+            controller = new Controller(testMessageBox);
 
             controller.BindCommandsToWindow(appWindow);
 
