@@ -1,5 +1,5 @@
 // Stand-in for MbUnit (not served by any registry here): only the attributes and asserts that
-// 006_WpfMessageUnitTests and 007_TestSuite use, so that they build. There is no runner.
+// src/WpfMessageUnitTests and src/TestSuite use, so that they build. There is no runner.
 using System;
 using System.Threading;
 

@@ -1,7 +1,7 @@
 // Stand-in for SQL Server (which can't be had here): listens on 127.0.0.1:1433, speaks the part of TDS that
 // SQLDataAccess's SqlClient calls use (PRELOGIN, LOGIN7 with its SPNEGO/NTLM legs accepted unchecked as a stand-in
 // for the Windows login, RPC sp_executesql) and hands each statement to an in-memory SQLite database created from
-// 001_DomainObjects/src/DomainObjects/School.sql at each start.
+// src/DomainObjects/School.sql at each start.
 using System;
 using System.Collections.Generic;
 using System.IO;
